@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; attaching it changes no behaviour.
+/// </summary>
+public class TestMovement : MonoBehaviour
+{
+}
