@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using HeroQuest;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +22,7 @@ public class PlayerChat : MonoBehaviour
     {
         ClearChatBacklog();
 
-        PlayerChatRedirector.ClientOnChatReceived += ChatReceived;
+        PlayerChatRelay.ClientOnChatTextReceived += ChatReceived;
         textInputField.onEndEdit.AddListener(HandleInputFieldEndEdit);
         textInputField.ActivateInputField();
     }
@@ -44,7 +45,7 @@ public class PlayerChat : MonoBehaviour
 
     void OnDisable()
     {
-        PlayerChatRedirector.ClientOnChatReceived -= ChatReceived;
+        PlayerChatRelay.ClientOnChatTextReceived -= ChatReceived;
         textInputField.onEndEdit.RemoveListener(HandleInputFieldEndEdit);
     }
 
@@ -58,7 +59,7 @@ public class PlayerChat : MonoBehaviour
 
             // Messages go through the local player's redirector. With no local player the text is
             // dropped.
-            PlayerChatRedirector player = FindObjectsOfType<PlayerChatRedirector>().Where(i => i.isLocalPlayer).FirstOrDefault();
+            PlayerChatRelay player = FindObjectsOfType<PlayerChatRelay>().Where(i => i.isLocalPlayer).FirstOrDefault();
             player?.ClientRedirectChat(newText);
 
             //Keep our focus on the input field so we can continue to send text messages.
@@ -66,7 +67,7 @@ public class PlayerChat : MonoBehaviour
         }
     }
 
-    void ChatReceived(string chatText)
+    void ChatReceived(HQPlayer player, string chatText)
     {
         //First Remove the oldest chat if we are out of space...
         if (chatElementParent.transform.childCount == maxChatMessages)

@@ -7,15 +7,19 @@ using System;
 /// Player record synced by Mirror. Name and party-owner flag change only on the server and reach
 /// clients through SyncVar hooks.
 /// </summary>
-public class HQPlayerBak : NetworkBehaviour
+public class HQPlayer : NetworkBehaviour
 {
     [SyncVar(hook=nameof(ClientHandleDisplayNameUpdated))]
     private string playerName;
     [SyncVar(hook=nameof(AuthorityHandleIsPartyOwnerUpdated))]
     private bool isPartyOwner;
+    [SyncVar(hook=nameof(ClientHandleReadyToStartUpdated))]
+    private bool isReadyToStart;
 
-    public static Action<HQPlayerBak> ClientOnInfoUpdated;
+    public static Action<HQPlayer> ClientOnInfoUpdated;
     public static Action<bool> AuthorityIsPartyOwnerUpdated;
+    public static event Action ClientOnDisplayNameUpdated;
+    public static event Action ClientOnReadyToStartUpdated;
 
 
     public string GetPlayerName()
@@ -26,6 +30,39 @@ public class HQPlayerBak : NetworkBehaviour
     public bool GetPartyOwner()
     {
         return isPartyOwner;
+    }
+
+    public bool GetReadyToStart()
+    {
+        return isReadyToStart;
+    }
+
+    /// <summary>
+    /// Asks the server to set this player's ready flag; clients see it through the SyncVar hook.
+    /// </summary>
+    public void RequestSetIsReady(bool isReady)
+    {
+        CmdSetIsReady(isReady);
+    }
+
+    /// <summary>
+    /// Asks the server to rename this player; clients see it through the SyncVar hook.
+    /// </summary>
+    public void RequestSetPlayerName(string playerName)
+    {
+        CmdSetPlayerName(playerName);
+    }
+
+    [Command]
+    private void CmdSetIsReady(bool isReady)
+    {
+        isReadyToStart = isReady;
+    }
+
+    [Command]
+    private void CmdSetPlayerName(string playerName)
+    {
+        SetPlayerName(playerName);
     }
 
     [Server]
@@ -43,9 +80,9 @@ public class HQPlayerBak : NetworkBehaviour
     /// <summary>
     /// Scans the scene on each call. Returns null until the locally owned player has spawned.
     /// </summary>
-    public static HQPlayerBak GetMyPlayer()
+    public static HQPlayer GetMyPlayer()
     {
-        foreach (HQPlayerBak player in FindObjectsOfType<HQPlayerBak>())
+        foreach (HQPlayer player in FindObjectsOfType<HQPlayer>())
         {
             if (player.hasAuthority)
             {
@@ -67,7 +104,7 @@ public class HQPlayerBak : NetworkBehaviour
         
         DontDestroyOnLoad(gameObject);
 
-        ((HQNetworkManagerBak)NetworkManager.singleton).Players.Add(this);
+        ((HQNetworkManager)NetworkManager.singleton).Players.Add(this);
     }
 
     public override void OnStopClient()
@@ -80,13 +117,20 @@ public class HQPlayerBak : NetworkBehaviour
         // in OnStartClient.
         if(!isClientOnly) { return; }
 
-        ((HQNetworkManagerBak)NetworkManager.singleton).Players.Remove(this);
+        ((HQNetworkManager)NetworkManager.singleton).Players.Remove(this);
         ClientOnInfoUpdated?.Invoke(this);
     }
 
     private void ClientHandleDisplayNameUpdated(string oldValue, string newValue)
     {
         ClientOnInfoUpdated?.Invoke(this);
+        ClientOnDisplayNameUpdated?.Invoke();
+    }
+
+    private void ClientHandleReadyToStartUpdated(bool oldValue, bool newValue)
+    {
+        ClientOnInfoUpdated?.Invoke(this);
+        ClientOnReadyToStartUpdated?.Invoke();
     }
 
     private void AuthorityHandleIsPartyOwnerUpdated(bool oldValue, bool newValue)
