@@ -28,7 +28,7 @@ namespace UnityEngine
         internal static int activeScene = -1;
         internal static int? pendingScene;
         private static bool loading;
-        private static int frameCount;
+        internal static int frameCount;
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>
@@ -37,11 +37,17 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>
-        /// Runs one frame: Start, Update, coroutines, deferred destruction, end-of-frame waits, then a
-        /// requested scene load.
+        /// Runs one frame: a requested scene load, Start, Update, coroutines, deferred destruction, then
+        /// end-of-frame waits.
         /// </summary>
         public static void RunFrame(float deltaTime)
         {
+            if (pendingScene is int scene)
+            {
+                pendingScene = null;
+                LoadScene(scene);
+            }
+
             frameCount++;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
@@ -61,11 +67,6 @@ namespace UnityEngine
             DestroyQueued();
             ResumeCoroutines(c => c.routine.Current is WaitForEndOfFrame);
             Input.pressed.Clear();
-            if (pendingScene is int scene)
-            {
-                pendingScene = null;
-                LoadScene(scene);
-            }
         }
 
         /// <summary>

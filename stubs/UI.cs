@@ -97,7 +97,7 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>
-        /// Loads at the end of the frame: roots not kept by DontDestroyOnLoad are dropped, the scene
+        /// Loads at the start of the next frame: roots not kept by DontDestroyOnLoad are dropped, the scene
         /// is built inactive, then woken.
         /// </summary>
         public static void LoadScene(int sceneBuildIndex)

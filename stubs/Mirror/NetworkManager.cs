@@ -50,7 +50,7 @@ namespace Mirror
 
         /// <summary>
         /// Connects to a remote host listening at networkAddress; anywhere else the connection fails
-        /// in the next network update.
+        /// in the next frame.
         /// </summary>
         public void StartClient()
         {
@@ -58,7 +58,7 @@ namespace Mirror
             NetworkLoop.clientConnection = connection;
             if (!RemoteHost.IsListening(networkAddress))
             {
-                NetworkLoop.nextUpdate.Add(() =>
+                NetworkLoop.NextFrame(() =>
                 {
                     NetworkLoop.clientConnection = null;
                     OnClientDisconnect(connection);
