@@ -109,6 +109,9 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Rendering
 {
+    /// <summary>
+    /// Nothing of this namespace is called; one type makes the namespace exist for its using.
+    /// </summary>
     internal static class RenderingStandIn
     {
     }

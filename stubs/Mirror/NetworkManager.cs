@@ -72,15 +72,14 @@ namespace Mirror
 
         public void StopHost()
         {
-            NetworkConnection connection = NetworkLoop.clientConnection;
-            NetworkLoop.Shutdown();
-            NetworkLoop.clientConnection = null;
-            OnStopClient();
-            OnClientDisconnect(connection);
+            StopClient();
             OnStopServer();
             NetworkServer.active = false;
         }
 
+        /// <summary>
+        /// Destroys this client's objects, their OnStopClient first, then disconnects.
+        /// </summary>
         public void StopClient()
         {
             NetworkConnection connection = NetworkLoop.clientConnection;
