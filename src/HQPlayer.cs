@@ -129,7 +129,6 @@ public class HQPlayer : NetworkBehaviour
 
     private void ClientHandleReadyToStartUpdated(bool oldValue, bool newValue)
     {
-        ClientOnInfoUpdated?.Invoke(this);
         ClientOnReadyToStartUpdated?.Invoke();
     }
 
