@@ -342,7 +342,6 @@ namespace UnityEngine
         static LayerMask()
         {
             layerNames[0] = "Default";
-            layerNames[5] = "UI";
         }
 
         /// <summary>
