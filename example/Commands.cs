@@ -72,7 +72,7 @@ public class Commands
     /// <summary>
     /// Runs frames for the given seconds of game time.
     /// </summary>
-    public static void Wait(float seconds)
+    private static void Wait(float seconds)
     {
         for (float waited = 0; waited < seconds; waited += FrameStep)
         {

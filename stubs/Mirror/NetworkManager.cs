@@ -20,7 +20,6 @@ namespace Mirror
         private void OnDestroy()
         {
             NetworkLoop.Shutdown();
-            NetworkLoop.clientConnection = null;
             NetworkServer.active = false;
             if (singleton == this)
             {
@@ -84,7 +83,6 @@ namespace Mirror
         {
             NetworkConnection connection = NetworkLoop.clientConnection;
             NetworkLoop.Shutdown();
-            NetworkLoop.clientConnection = null;
             OnStopClient();
             OnClientDisconnect(connection);
         }
