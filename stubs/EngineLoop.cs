@@ -81,6 +81,7 @@ namespace UnityEngine
             pendingScene = null;
             activeScene = -1;
             QuitRequested = false;
+            Time.time = 0;
         }
 
         internal static IEnumerable<GameObject> ActiveObjects()

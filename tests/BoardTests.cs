@@ -17,7 +17,7 @@ public class BoardTests : Play
         Do("click EndTurnButton", "click EndTurnButton");
         Assert.Null(Turns.GetUserTurnActor());
         Assert.EndsWith("Enemy Turn Started.", Text("Log"));
-        Do("click EndTurnButton", "wait 2.8");
+        Do("click EndTurnButton", "wait 2.7");
         Assert.Null(Turns.GetUserTurnActor());
         Do("wait 0.2");
         Assert.Equal("Barbarian", Turns.GetUserTurnActor().name);
