@@ -12,19 +12,11 @@ namespace HeroQuest
         private GameObject gameConfigurationPrefab = null;
 
         /// <summary>
-        /// Scans the scene on each call. Returns null until the locally owned player has spawned.
+        /// The HQUIPlayer beside the locally owned HQPlayer. Returns null until that player has spawned.
         /// </summary>
         public static HQUIPlayer GetMyUIPlayer()
         {
-            foreach (HQUIPlayer uiPlayer in FindObjectsOfType<HQUIPlayer>())
-            {
-                if (uiPlayer.hasAuthority)
-                {
-                    return uiPlayer;
-                }
-            }
-
-            return null;
+            return HQPlayer.GetMyPlayer()?.GetComponent<HQUIPlayer>();
         }
 
         /// <summary>
