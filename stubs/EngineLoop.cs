@@ -297,7 +297,6 @@ namespace UnityEngine
                 case null:
                     return frameCount > coroutine.yieldFrame;
                 case WaitForSeconds _:
-                case WaitForSecondsRealtime _:
                     return Time.time >= coroutine.resumeAt;
                 case WaitUntil waitUntil:
                     return Holds(coroutine, waitUntil);
@@ -334,7 +333,7 @@ namespace UnityEngine
 
                 object current = coroutine.routine.Current;
                 coroutine.yieldFrame = frameCount;
-                coroutine.resumeAt = Time.time + ((current as WaitForSeconds)?.seconds ?? (current as WaitForSecondsRealtime)?.seconds ?? 0);
+                coroutine.resumeAt = Time.time + ((current as WaitForSeconds)?.seconds ?? 0);
                 if (!(current is WaitUntil waitUntil) || !Holds(coroutine, waitUntil))
                 {
                     return;

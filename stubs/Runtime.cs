@@ -264,13 +264,10 @@ namespace UnityEngine
     /// <summary>
     /// The stand-in has no time scale, so real time runs with game time.
     /// </summary>
-    public class WaitForSecondsRealtime
+    public class WaitForSecondsRealtime : WaitForSeconds
     {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time)
+        public WaitForSecondsRealtime(float time) : base(time)
         {
-            seconds = time;
         }
     }
 
