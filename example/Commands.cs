@@ -7,7 +7,6 @@ using Mirror;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -145,7 +144,7 @@ public class Commands
     public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
-        return Shown().Select(entry => entry.node).FirstOrDefault(node =>
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(transform => transform.gameObject).FirstOrDefault(node =>
         {
             Transform current = node.transform;
             for (int i = names.Length - 1; i >= 0; i--, current = current.parent)
@@ -160,33 +159,21 @@ public class Commands
         });
     }
 
-    private static IEnumerable<(GameObject node, int depth)> Shown()
-    {
-        var stack = new Stack<(GameObject, int)>(SceneManager.GetActiveScene().GetRootGameObjects().Where(r => r.activeSelf).Reverse().Select(r => (r, 0)));
-        while (stack.Count > 0)
-        {
-            (GameObject node, int depth) = stack.Pop();
-            yield return (node, depth);
-            for (int i = node.transform.childCount - 1; i >= 0; i--)
-            {
-                GameObject child = node.transform.GetChild(i).gameObject;
-                if (child.activeSelf)
-                {
-                    stack.Push((child, depth + 1));
-                }
-            }
-        }
-    }
-
     /// <summary>
     /// What a player sees: each active object with its text, colour and interactable flag.
     /// </summary>
     public static string Show()
     {
         var screen = new StringBuilder();
-        foreach ((GameObject node, int depth) in Shown())
+        foreach (Transform transform in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
-            screen.Append(new string(' ', depth * 2)).Append(node.name);
+            GameObject node = transform.gameObject;
+            for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+            {
+                screen.Append("  ");
+            }
+
+            screen.Append(node.name);
             string text = node.GetComponent<TMP_InputField>() is TMP_InputField field ? "[" + field.text + "]"
                 : node.GetComponent<TMP_Text>()?.text ?? node.GetComponent<Text>()?.text;
             if (text != null)
