@@ -28,9 +28,7 @@ public class LogRedirector : MonoBehaviour
 
     private void Application_logMessageReceived(string condition, string stackTrace, LogType type)
     {
-        // With maximumDisplayLines 10, the list grows to 11 entries and then drops one per new
-        // message.
-        if (textLines.Count > maximumDisplayLines)
+        if (textLines.Count >= maximumDisplayLines)
         {
             textLines.RemoveAt(0);
         }

@@ -139,7 +139,7 @@ public class MenuTests : Play
         }
 
         string[] lines = Text("Log").Split('\n');
-        Assert.Equal(11, lines.Length);
-        Assert.Equal(("line 5", "line 15"), (lines[0], lines[10]));
+        Assert.Equal(10, lines.Length);
+        Assert.Equal(("line 6", "line 15"), (lines[0], lines[9]));
     }
 }
