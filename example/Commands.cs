@@ -160,7 +160,7 @@ public class Commands
     }
 
     /// <summary>
-    /// What a player sees: each active object with its text, colour and interactable flag.
+    /// What a player sees: each active object with its text, colour, size and interactable flag.
     /// </summary>
     public static string Show()
     {
@@ -185,6 +185,12 @@ public class Commands
             if (graphic != null && !graphic.color.Equals(Color.white))
             {
                 screen.Append(" colour ").Append(graphic.color);
+            }
+
+            Rect rect = ((RectTransform)transform).rect;
+            if (rect.width != 0 || rect.height != 0)
+            {
+                screen.Append(" size ").Append(rect.width).Append('x').Append(rect.height);
             }
 
             if (node.GetComponent<RawImage>()?.texture is Texture texture)

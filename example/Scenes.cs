@@ -185,7 +185,9 @@ public static class Scenes
 
         GameObject characters = Node("CharacterPanel", canvas, false);
         Button("BackButton", characters, "Back", navigator.MultiplayerLobbyPage);
-        Node("Portrait", Node("PortraitFrame", characters)).AddComponent<ScaleWidthBasedOnHeight>();
+        GameObject portraitFrame = Node("PortraitFrame", characters);
+        portraitFrame.Sized(400, 600);
+        Node("Portrait", portraitFrame).AddComponent<ScaleWidthBasedOnHeight>();
 
         navigator.With("landingPagePanel", landing).With("multiplayerPagePanel", multiplayer).With("multiplayerJoinGamePanel", join)
             .With("multiplayerLobbyPanel", lobby).With("multiplayerCharacterSelectPanel", characters);

@@ -357,7 +357,7 @@ namespace UnityEngine
         }
 
         [SerializeField]
-        private Vector2 size = new Vector2(100, 100);
+        private Vector2 size;
 
         public Rect rect => new Rect(-size.x / 2, -size.y / 2, size.x, size.y);
 
