@@ -7,6 +7,7 @@ using Mirror;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -50,7 +51,7 @@ public class Commands
             case "show":
                 return Show();
             case "listen":
-                RemoteHost.Listen(words[1]);
+                RemoteHost.Listen(words[1], HostSide);
                 return null;
             case "peer" when words.Length > 1 && words[1] == "join":
                 var peer = new RemoteClient();
@@ -76,6 +77,21 @@ public class Commands
         for (float waited = 0; waited < seconds; waited += FrameStep)
         {
             EngineLoop.RunFrame(FrameStep);
+        }
+    }
+
+    /// <summary>
+    /// The remote host's own part for its player: what HQNetworkManager.OnServerAddPlayer does for
+    /// the first player and, in the namespaced menu, MultiplayerHostGameController after hosting.
+    /// </summary>
+    private static void HostSide(GameObject hostPlayer)
+    {
+        HQPlayer player = hostPlayer.GetComponent<HQPlayer>();
+        player.SetPlayerName("Player 1");
+        player.SetPartyOwner(true);
+        if (SceneManager.GetActiveScene().buildIndex == 1)
+        {
+            hostPlayer.GetComponent<HQUIPlayer>().RequestCreateGameConfiguration();
         }
     }
 

@@ -32,7 +32,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void JoiningAListeningHostOpensTheLobbyAndNamesThePlayer()
+    public void JoiningAListeningHostOpensTheLobbyWithTheHostsPlayerAndConfiguration()
     {
         Start(1);
         Do("listen game.test", "click MultiplayerButton", "type MultiplayerPage/NameInput Cy", "click DirectConnectButton",
@@ -40,7 +40,17 @@ public class LobbyTests : Play
         Assert.True(Shown("LobbyPage"));
         HQPlayer me = HQPlayer.GetMyPlayer();
         Assert.Equal(("Cy", true), (me.GetPlayerName(), me.isClientOnly));
-        Assert.Equal(new[] { me }, Network.Players);
+        HQPlayer host = Network.Players[0];
+        Assert.Equal(new[] { host, me }, Network.Players);
+        Assert.Equal(("Player 1", true), (host.GetPlayerName(), host.GetPartyOwner()));
+        Assert.Equal(new[] { "Barbarian", "Dwarf", "Elf", "Wizard" }, Children("TurnOrderList", "HeroName"));
+        Assert.False(Shown("UpButton") || Shown("DownButton"));
+
+        Do("enter ChatInput hello");
+        Assert.Equal(new[] { "Cy: hello" }, Children("ChatContent"));
+        Do("click ChooseCharactersButton");
+        Assert.Equal("", Text("Log"));
+        Assert.Equal(("Player 1", false, false), (Text("Elf/ControllingPlayer"), Shown("Elf/ToggleButton"), Shown("Elf/EditNameButton")));
     }
 
     [Fact]
@@ -116,7 +126,7 @@ public class LobbyTests : Play
         Start(3);
         Do("listen game.test", "click MultiplayerButton", "type MultiplayerPanel/NameInput Dee", "click MultiplayerPanel/JoinButton",
             "type AddressInput game.test", "click JoinPanel/JoinButton");
-        Assert.Equal(("Dee", "'s Lobby (0/1)"), (Text("Slot1/Name"), Text("Header")));
+        Assert.Equal(new[] { "Player 1", "Dee", "Player 1's Lobby (0/2)" }, new[] { Text("Slot1/Name"), Text("Slot2/Name"), Text("Header") });
         Assert.False(Shown("LaunchButton"));
         Do("click LeaveButton");
         Assert.True(Shown("MultiplayerPanel"));

@@ -48,8 +48,8 @@ namespace Mirror
         }
 
         /// <summary>
-        /// Connects to a remote host listening at networkAddress; anywhere else the connection fails
-        /// in the next frame.
+        /// Connects to a remote host listening at networkAddress, which sends its own player before
+        /// this client's; anywhere else the connection fails in the next frame.
         /// </summary>
         public void StartClient()
         {
@@ -65,6 +65,7 @@ namespace Mirror
                 return;
             }
 
+            RemoteHost.SpawnHostPlayer(networkAddress, Instantiate(playerPrefab));
             NetworkLoop.Spawn(Instantiate(playerPrefab), connection);
             OnClientConnect(connection);
         }

@@ -1,5 +1,6 @@
 // Stand-ins for the other machines of a game, in this process: a remote client that joins the host
 // running here, and a remote host listening at an address. Started by the example or a test.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,20 +36,30 @@ namespace Mirror
     }
 
     /// <summary>
-    /// A host on another machine. It accepts clients and spawns nothing but their players.
+    /// A host on another machine. It accepts clients and spawns its own player and theirs.
     /// </summary>
     public static class RemoteHost
     {
-        private static readonly HashSet<string> addresses = new HashSet<string>();
+        private static readonly Dictionary<string, Action<GameObject>> hosts = new Dictionary<string, Action<GameObject>>();
 
-        public static void Listen(string address)
+        /// <summary>
+        /// Listens at the address; hostSide does the host's own part for its player once that player
+        /// has spawned on a connecting client.
+        /// </summary>
+        public static void Listen(string address, Action<GameObject> hostSide)
         {
-            addresses.Add(address);
+            hosts[address] = hostSide;
         }
 
         internal static bool IsListening(string address)
         {
-            return addresses.Contains(address);
+            return hosts.ContainsKey(address);
+        }
+
+        internal static void SpawnHostPlayer(string address, GameObject hostPlayer)
+        {
+            NetworkLoop.Spawn(hostPlayer, null);
+            hosts[address](hostPlayer);
         }
     }
 }
