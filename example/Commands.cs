@@ -6,7 +6,6 @@ using HeroQuest;
 using Mirror;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
