@@ -35,7 +35,8 @@ public class HQNetworkManager : NetworkManager
 
     public override void OnServerDisconnect(NetworkConnection conn)
     {
-        if (conn.identity.TryGetComponent<HQPlayer>(out HQPlayer player))
+        // A connection that closes before its player is added has no identity.
+        if (conn.identity != null && conn.identity.TryGetComponent<HQPlayer>(out HQPlayer player))
         {
             Players.Remove(player);
             // The player is removed before the event is raised so handlers that recount the list

@@ -111,6 +111,8 @@ public class LobbyTests : Play
         Do("peer 1 leave");
         Assert.False(Shown("Slot2"));
         Assert.Equal("Ann's Lobby (0/1)", Text("Header"));
+        new RemoteClient().Leave();
+        Assert.Single(Network.Players);
         Do("click Slot1/ReadyButton", "click LaunchButton");
         Assert.True(Shown("CharacterPanel"));
         Do("click CharacterPanel/BackButton", "click LeaveButton");
