@@ -73,6 +73,9 @@ public class PlayerChat : MonoBehaviour
         if (chatElementParent.transform.childCount == maxChatMessages)
         {
             GameObject oldestRecord = chatElementParent.transform.GetChild (0).gameObject;
+            // Destroy waits for the end of the frame, so the record leaves the list at once to keep
+            // the count true for chats arriving in the same frame.
+            oldestRecord.transform.SetParent(null);
             Destroy (oldestRecord);
         }
 

@@ -154,6 +154,15 @@ public class LobbyTests : Play
         Start(3);
         Do("click MultiplayerButton", "type MultiplayerPanel/NameInput Ann", "click HostButton", "enter ChatInput hey");
         Assert.Equal(new[] { "  hey" }, Children("ChatContent"));
+        PlayerChatRelay relay = HQPlayer.GetMyPlayer().GetComponent<PlayerChatRelay>();
+        for (int i = 1; i <= 10; i++)
+        {
+            relay.ClientRedirectChat("line " + i);
+        }
+
+        EngineLoop.RunFrame(Commands.FrameStep);
+        lines = Children("ChatContent");
+        Assert.Equal(("  line 3", "  line 10", 8), (lines[0], lines.Last(), lines.Length));
     }
 
     [Fact]

@@ -94,12 +94,12 @@ namespace HeroQuest
         /// </summary>
         private void ClientHandleChatReceived(HQPlayer player, string chatText)
         {
-            // Destroy is deferred to the end of the frame, so the count stays at the maximum until
-            // then; with equality, messages arriving in the same frame can go past
-            // maxDisplayMessages.
+            // Destroy is deferred to the end of the frame, so the oldest row also leaves the list at
+            // once; the count then stays at maxDisplayMessages when messages arrive in the same frame.
             if (chatElementParent.transform.childCount == maxDisplayMessages)
             {
                 Destroy(chatElementParent.transform.GetChild(0).gameObject);
+                chatElementParent.transform.GetChild(0).SetParent(null);
             }
 
             GameObject chatObject = Instantiate(newChatPrefab);
