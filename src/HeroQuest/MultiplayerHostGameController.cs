@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Mirror;
 using TMPro;
@@ -51,9 +52,14 @@ namespace HeroQuest
         {
             if(hostEnabled)
             {
-                // Unlike the client page, this reads the local player at once without waiting; if
-                // it has not spawned yet, the name and game configuration requests are silently
-                // skipped.
+                // As on the client page, the connected event can fire before the local player has
+                // spawned; the setup then runs once it has.
+                if (HQPlayer.GetMyPlayer() == null)
+                {
+                    StartCoroutine(HandleOnConnectedOnceSpawned());
+                    return;
+                }
+
                 HQPlayer player = HQPlayer.GetMyPlayer();
                 if (player != null)
                 {
@@ -75,6 +81,15 @@ namespace HeroQuest
                     nav.NavigateTo(MenuPage.MultiplayerLobby);
                 }
             }
+        }
+
+        /// <summary>
+        /// Waits for the local player to spawn, then runs the host setup.
+        /// </summary>
+        private IEnumerator HandleOnConnectedOnceSpawned()
+        {
+            yield return new WaitUntil(() => HQPlayer.GetMyPlayer() != null);
+            ClientHandleOnConnected();
         }
     }
 }
