@@ -36,8 +36,7 @@ public class SplashNavigator : MonoBehaviour
     [SerializeField] float navigateAwayTime = 1.0f;
 
     /// <summary>
-    /// Start enters FadeIn directly, so PauseBeforeFadeIn is reached only if something assigns it
-    /// explicitly.
+    /// Start enters PauseBeforeFadeIn, the first state.
     /// </summary>
     private SceneState sceneState;
     private float timeInState = 0.0f;
@@ -51,7 +50,7 @@ public class SplashNavigator : MonoBehaviour
         }
         
         logoImage.color = new Color(1, 1, 1, 0);
-        sceneState = SceneState.FadeIn;
+        sceneState = SceneState.PauseBeforeFadeIn;
 
         timeInState = 0.0f;
     }

@@ -15,7 +15,7 @@ public class MenuTests : Play
     public void SplashFadesTheLogoInAndOutThenLoadsTheNextScene(int splash)
     {
         Start(splash);
-        Do("wait 0.5");
+        Do("wait 1.5");
         float alpha = Colour("Logo").a;
         Assert.InRange(alpha, 0.3f, 0.7f);
         Do("wait 1");

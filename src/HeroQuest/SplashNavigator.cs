@@ -56,10 +56,9 @@ namespace HeroQuest
                 return;
             }
 
-            // Starts fully transparent; with a logo set, the PauseBeforeFadeIn state is skipped
-            // and fading begins on the first frame.
+            // Starts fully transparent and waits pauseBeforeFadeIn before fading in.
             logoImage.color = new Color(1f, 1f, 1f, 0f);
-            sceneState = SceneState.FadeIn;
+            sceneState = SceneState.PauseBeforeFadeIn;
             timeInState = 0.0f;
         }
 
