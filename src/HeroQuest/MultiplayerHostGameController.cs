@@ -54,16 +54,15 @@ namespace HeroQuest
             {
                 // As on the client page, the connected event can fire before the local player has
                 // spawned; the setup then runs once it has.
-                if (HQPlayer.GetMyPlayer() == null)
-                {
-                    StartCoroutine(HandleOnConnectedOnceSpawned());
-                    return;
-                }
-
                 HQPlayer player = HQPlayer.GetMyPlayer();
                 if (player != null)
                 {
                     player.RequestSetPlayerName(playerNameInputField.text);
+                }
+                else
+                {
+                    StartCoroutine(HandleOnConnectedOnceSpawned());
+                    return;
                 }
 
                 HQUIPlayer uiPlayer = HQUIPlayer.GetMyUIPlayer();
